@@ -6,7 +6,6 @@ using Brarovo.Front.Api.Data.Device.Tasks;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Exceptions;
-using Brarovo.Front.Api.Extensions;
 using Brarovo.Front.Api.PosnetFiscalRegister.Extensions;
 using Brarovo.Front.Api.PosnetFiscalRegister.Models;
 using Brarovo.Front.Api.UI;

@@ -9,10 +9,10 @@ using Brarovo.Front.Api.Data.Security;
 using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Exceptions;
 using Brarovo.Front.Api.PosnetFiscalRegister.Extensions;
+using Brarovo.Front.Api.PosnetFiscalRegister.Models;
 using Brarovo.Front.Api.PosnetFiscalRegister.Resources;
 using Brarovo.Front.Api.PosnetFiscalRegister.Utilities;
 using Brarovo.Front.Api.UI;
-using Brarovo.Front.Api.Extensions;
 using OlapReport = Brarovo.Front.Api.PosnetFiscalRegister.Models.OLAP;
 
 namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters

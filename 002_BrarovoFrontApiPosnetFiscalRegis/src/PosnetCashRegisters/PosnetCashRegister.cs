@@ -24,7 +24,6 @@ using Brarovo.Front.Api.PosnetFiscalRegister.Resources;
 using Brarovo.Front.Api.PosnetFiscalRegister.Storage;
 using Brarovo.Front.Api.PosnetFiscalRegister.Utilities;
 using Brarovo.Front.Api.UI;
-using Brarovo.Front.Api.Extensions;
 using Brarovo.Front.Api.Data.Common;
 using OlapReport = Brarovo.Front.Api.PosnetFiscalRegister.Models.OLAP;
 
@@ -182,7 +181,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			// First() throws InvalidOperationException when no interface is marked default. Any
 			// name other than COM creates an Ethernet handle.
 			string conn = _pluginCashRegister.ConnectionInterface.Values.First(value => value.IsDefault).Name.ToUpperInvariant();
-			var posnetInterface = (uint)(conn == "COM" ? PosnetInterface.Com : PosnetInterface.Ethernet);
+			var posnetInterface = (uint)(conn == "COM" ? PosnetInterface.PiRs232 : PosnetInterface.PiEthernet);
 			try
 			{
 				device = PosnetDriver.CreateDeviceHandle((PosnetInterface)posnetInterface);
@@ -353,25 +352,25 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 				? PosnetDriver.GetError(device)
 				: code);
 
-			if(errorCode == PosnetStatus.Ok)
+			if(errorCode == PosnetStatus.PnStatusOk)
 			{
 				return;
 			}
 
 			string errorDescription = null;
 			// Codes in a printer range are rebased to zero to index the description table.
-			// Example: PtrKErrorcodeMin + 5 looks up key 5.
-			if(errorCode >= PosnetStatus.PtrKErrorcodeMin && errorCode <= PosnetStatus.PtrKErrorcodeMax)
+			// Example: PnsCashRegLow + 5 looks up key 5.
+			if(errorCode >= PosnetStatus.PnsCashRegLow && errorCode <= PosnetStatus.PnsCashRegHigh)
 			{
-				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PtrKErrorcodeMin;
+				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PnsCashRegLow;
 				errorDescription = (PosnetDefs.CashRegisterErrorDescriptions.ContainsKey(errorCodeNomalized)
 					? PosnetDefs.CashRegisterErrorDescriptions[errorCodeNomalized]
 					: "Unknown error");
 				LogError($"PosnetDriver CheckLastError() - cash register error: {errorCode}");
 			}
-			else if(errorCode >= PosnetStatus.PtrKComminternalMin && errorCode <= PosnetStatus.PtrKComminternalMax)
+			else if(errorCode >= PosnetStatus.PnsCashRegCommLow && errorCode <= PosnetStatus.PnsCashRegCommHigh)
 			{
-				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PtrKComminternalMin;
+				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PnsCashRegCommLow;
 				errorDescription = (PosnetDefs.CashRegisterCommErrorDescriptions.ContainsKey(errorCodeNomalized)
 					? PosnetDefs.CashRegisterCommErrorDescriptions[errorCodeNomalized]
 					: "Unknown error");

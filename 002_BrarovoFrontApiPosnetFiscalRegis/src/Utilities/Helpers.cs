@@ -5,12 +5,10 @@ using System.Linq;
 using Brarovo.Front.Api.Data.Organization;
 using System.Text;
 using Brarovo.Front.Api.Data.Orders;
-using Brarovo.Front.Api.Data.PaymentProcessing;
 using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.PosnetFiscalRegister.Extensions;
 using Brarovo.Front.Api.PosnetFiscalRegister.Interfaces;
 using Brarovo.Front.Api.PosnetFiscalRegister.Service.Project;
-using Brarovo.Front.Api.Serialization;
 using Brarovo.Front.Api.UI;
 
 namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
@@ -27,86 +25,86 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
         /// Any int that parses is cast, even one with no named member in T. A missing or unparsable
         /// param yields default(T) and false.
         /// </summary>
-        internal static bool TryGetEnumValue<T>(List<PosnetCommandParam> commandParams, string paramName,
-            out T valueEnum) where T : Enum
+        internal static bool TryGetEnumValue<T>(List<PosnetCommandParam> commandParams, string key,
+            out T value) where T : Enum
         {
-            if (!TryGetStringValue(commandParams, paramName, out var value))
+            if (!TryGetStringValue(commandParams, key, out var text))
             {
-                valueEnum = default;
+                value = default;
                 return false;
             }
 
             // NumberStyles.Number allows a sign, spaces and thousands separators but no exponent.
             // For example, "1,000" parses to 1000.
-            if (!int.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var intValue))
+            if (!int.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out var intValue))
             {
-                valueEnum = default;
+                value = default;
                 return false;
             }
 
-            valueEnum = (T)Enum.ToObject(typeof(T), intValue);
+            value = (T)Enum.ToObject(typeof(T), intValue);
             return true;
         }
 
-        internal static bool TryGetStringValue(List<PosnetCommandParam> commandParams, string paramName,
+        internal static bool TryGetStringValue(List<PosnetCommandParam> commandParams, string key,
             out string value)
         {
             // Takes the first match only, so duplicate names keep the earliest. If
             // PosnetCommandParam is a struct, a missing name gives a default with a null Value and
             // the method returns false. A null list also returns false.
-            value = commandParams?.FirstOrDefault(p => p.Name == paramName).Value;
+            value = commandParams?.FirstOrDefault(p => p.Name == key).Value;
             return value != null;
         }
 
-        internal static bool TryGetDecimalValue(List<PosnetCommandParam> commandParams, string paramName,
-            out decimal valueDecimal)
+        internal static bool TryGetDecimalValue(List<PosnetCommandParam> commandParams, string key,
+            out decimal value)
         {
-            if (!TryGetStringValue(commandParams, paramName, out var value))
+            if (!TryGetStringValue(commandParams, key, out var text))
             {
-                valueDecimal = default;
+                value = default;
                 return false;
             }
 
-            return decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out valueDecimal);
+            return decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
         /// The raw value is taken in hundredths. For example, "1250" becomes 12.50.
         /// </summary>
-        internal static bool TryGetMoneyValue(List<PosnetCommandParam> commandParams, string paramName,
-                        out decimal valueDecimal)
+        internal static bool TryGetMoneyValue(List<PosnetCommandParam> commandParams, string key,
+                        out decimal value)
         {
-            var result = TryGetDecimalValue(commandParams, paramName, out valueDecimal);
+            var result = TryGetDecimalValue(commandParams, key, out value);
             if (result)
             {
                 // Posnet escrow converts decimals to integers by multiplying by 100, after that passes to device 
                 // in format with decimal dots. If device has more decimals in a number that it is expecting it returns an error
                 // We need to divide forwardly by 100 to avoid such errors
-                valueDecimal = valueDecimal / 100.0m;
+                value = value / 100.0m;
             }
             return result;
         }
 
-        internal static bool TryGetIntValue(List<PosnetCommandParam> commandParams, string paramName, out int valueInt)
+        internal static bool TryGetIntValue(List<PosnetCommandParam> commandParams, string key, out int value)
         {
-            if (!TryGetStringValue(commandParams, paramName, out var value))
+            if (!TryGetStringValue(commandParams, key, out var text))
             {
-                valueInt = default;
+                value = default;
                 return false;
             }
 
-            return int.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out valueInt);
+            return int.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
-        /// Right-aligns strRight in width and pads strLeft. If strLeft does not fit, it is cut and
+        /// Right-aligns rightText in maxLineLength and pads strLeft. If strLeft does not fit, it is cut and
         /// ends with "~". For example, with ("Cola","5.00",10) the result is "Cola  5.00".
         /// </summary>
-        internal static string FormatLineOnCustomerDisplay(string strLeft, string strRight, int width)
+        internal static string FormatLineOnCustomerDisplay(string strLeft, string rightText, int maxLineLength)
         {
             var strLeftLen = strLeft.Length;
-            var strRightLen = strRight.Length;
-            var spaceNum = width - strRightLen;
+            var rightTextLen = rightText.Length;
+            var spaceNum = maxLineLength - rightTextLen;
             string formattedStr;
 
             if (spaceNum > 0)
@@ -119,42 +117,42 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
                 else
                 {
                     // Reached when spaceNum is at or below strLeftLen. The left text keeps
-                    // spaceNum-1 characters so the "~" fills the last slot before strRight.
+                    // spaceNum-1 characters so the "~" fills the last slot before rightText.
                     formattedStr = strLeft.Substring(0, (spaceNum - 1));
                     formattedStr += "~";
                 }
 
-                formattedStr += strRight;
+                formattedStr += rightText;
             }
             else
             {
-                // strRight fills or overflows the line on its own, so the left text is dropped.
-                // For example, strRight "12.00" with width 5 gives spaceNum 0 and returns "12.00".
-                formattedStr = strRight.Substring(-spaceNum, width);
+                // rightText fills or overflows the line on its own, so the left text is dropped.
+                // For example, rightText "12.00" with maxLineLength 5 gives spaceNum 0 and returns "12.00".
+                formattedStr = rightText.Substring(-spaceNum, maxLineLength);
             }
 
             return formattedStr;
         }
 
         /// <summary>
-        /// Joins left and right with at least one space, padding the gap up to width. When they
-        /// overflow, the whole joined string is cut at width, so right loses its tail first.
+        /// Joins left and right with at least one space, padding the gap up to maxLineWidth. When they
+        /// overflow, the whole joined string is cut at maxLineWidth, so right loses its tail first.
         /// </summary>
-        internal static string FormatLineOnCheque(string left, string right, int width)
+        internal static string FormatLineOnCheque(string left, string right, int maxLineWidth)
         {
             var neededWidth = left.Length + right.Length + 1;
-            if (neededWidth > width)
+            if (neededWidth > maxLineWidth)
             {
-                return (left + " " + right).Substring(0, width);
+                return (left + " " + right).Substring(0, maxLineWidth);
             }
-            if (neededWidth == width)
+            if (neededWidth == maxLineWidth)
             {
                 return left + " " + right;
             }
 
-            // neededWidth < width here, so fillingLen is at least 2. For example, ("A","B",5)
+            // neededWidth < maxLineWidth here, so fillingLen is at least 2. For example, ("A","B",5)
             // gives "A   B".
-            var fillingLen = width - left.Length - right.Length;
+            var fillingLen = maxLineWidth - left.Length - right.Length;
             return left + new string(' ', fillingLen) + right;
         }
     }

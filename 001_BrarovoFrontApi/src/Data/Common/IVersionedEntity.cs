@@ -1,0 +1,11 @@
+using System;
+
+namespace Brarovo.Front.Api.Data.Common
+{
+    public interface IVersionedEntity
+    {
+        Guid Id { get; }
+
+        int Revision { get; }
+    }
+}

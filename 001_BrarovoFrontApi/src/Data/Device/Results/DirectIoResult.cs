@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Data.Device.Results
+{
+    public sealed class DirectIoResult
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Brarovo.Front.Api.Data.Device
+{
+    public enum State
+    {
+        Stopped,
+        InTransition,
+        Started
+    }
+}

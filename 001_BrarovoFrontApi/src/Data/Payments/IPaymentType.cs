@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Payments
+{
+    public interface IPaymentType
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Devices
+{
+    public interface IScale
+    {
+    }
+}

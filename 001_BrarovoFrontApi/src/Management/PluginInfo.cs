@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Management
+{
+    public sealed class PluginInfo
+    {
+    }
+}
