@@ -392,13 +392,14 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 				TryResetPrinter();
 			}
 
-			PosnetThrow(errorDescription);
+			PosnetThrow(errorDescription, (uint)errorCode);
 		}
 
 		/// <summary>
-		/// A null or empty message returns without throwing, and the caller then carries on.
+		/// A null or empty message returns without throwing, and the caller then carries on. The
+		/// driver status, when given, becomes the exception's InternalErrorCode.
 		/// </summary>
-		private void PosnetThrow(string strMessage)
+		private void PosnetThrow(string strMessage, uint code = 0)
 		{
 			if(string.IsNullOrEmpty(strMessage))
 			{
@@ -406,7 +407,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			}
 
 			LogError("PosnetDriver PosnetThrow(" + strMessage);
-			throw new DeviceException(strMessage);
+			throw new DeviceException((int)code, strMessage);
 		}
 
 		/// <summary>
