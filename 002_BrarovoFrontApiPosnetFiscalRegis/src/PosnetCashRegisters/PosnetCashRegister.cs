@@ -300,6 +300,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		private void SetState(State newState, string message = "")
 		{
             state = newState;
+            statusMessage = message;
 		}
 
 		private void LogError(string message)

@@ -73,11 +73,12 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Storage
                 }
                 else
                 {
-                    // Only DocumentNumber and OrderDate are copied onto an existing row. Section,
-                    // session, order number, cashier, restaurant and TaxId keep the values stored
-                    // on first insert.
+                    // Only DocumentNumber, OrderDate and SessionNumber are copied onto an existing
+                    // row. Section, order number, cashier, restaurant and TaxId keep the values
+                    // stored on first insert.
                     orderState.DocumentNumber = order.DocumentNumber;
                     orderState.OrderDate = order.OrderDate;
+                    orderState.SessionNumber = order.SessionNumber;
                 }
 
                 SubmitChanges();

@@ -107,9 +107,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.Project.Infrastructure
 
         private void Unsubscribe()
         {
-            // Disposes the factory registration and the culture subscription. After this the
-            // container cannot take new items.
+            // Disposes the factory registration, the culture subscription and the NIP button with
+            // its screen subscription. After this the container cannot take new items.
             this._subscriptions.Dispose();
+            DisposeButton();
         }
 
         private void InitLocalization(CultureInfo culture = null, CultureInfo uiCulture = null)
