@@ -13,6 +13,7 @@
  * communication error, status 0x00440000 + code.
  */
 #include <ctype.h>
+#include <iconv.h>
 #include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -100,10 +101,24 @@ static void tape(struct device *device, const char *format, ...)
     char stamp[32];
     strftime(stamp, sizeof stamp, "%Y-%m-%d %H:%M:%S", localtime(&now));
     fprintf(device->debug, "[%s] ", stamp);
+    /* The plug-in's texts come in windows-1250; the tape is written in UTF-8. */
+    char line[2048], text[4096];
     va_list args;
     va_start(args, format);
-    vfprintf(device->debug, format, args);
+    vsnprintf(line, sizeof line, format, args);
     va_end(args);
+    char *in = line, *out = text;
+    size_t in_left = strlen(line), out_left = sizeof text - 1;
+    iconv_t converter = iconv_open("UTF-8", "CP1250");
+    if (converter == (iconv_t)-1 || iconv(converter, &in, &in_left, &out, &out_left) == (size_t)-1)
+        fputs(line, device->debug);
+    else
+    {
+        *out = '\0';
+        fputs(text, device->debug);
+    }
+    if (converter != (iconv_t)-1)
+        iconv_close(converter);
     fputc('\n', device->debug);
     fflush(device->debug);
 }
@@ -298,9 +313,15 @@ static uint32_t cmd_currget(struct request *request)
     return PN_OK;
 }
 
+/* Only a fiscal document is a transaction; a non-fiscal form is not. */
+static int transaction_open(void)
+{
+    return printer.document == DOC_RECEIPT || printer.document == DOC_INVOICE || printer.document == DOC_PACK;
+}
+
 static uint32_t cmd_strns(struct request *request)
 {
-    answer(request, "to", "%d", printer.document != DOC_NONE);
+    answer(request, "to", "%d", transaction_open());
     return PN_OK;
 }
 
@@ -537,7 +558,8 @@ static uint32_t cmd_trftrend(struct request *request)
 
 static uint32_t cmd_trcancel(struct request *request)
 {
-    printer.document = DOC_NONE;
+    if (transaction_open())
+        printer.document = DOC_NONE;
     return PN_OK;
 }
 
@@ -567,9 +589,11 @@ static uint32_t cmd_formimage(struct request *request)
     return strcmp(logo, stored_logo) == 0 ? PN_OK : PRINTER_ERROR(3251);
 }
 
+/* With nothing open there is nothing to end. */
 static uint32_t cmd_formend(struct request *request)
 {
-    NEED_DOCUMENT(DOC_FORM, DOC_NONE, DOC_NONE);
+    if (transaction_open())
+        return PRINTER_ERROR(2060);
     printer.document = DOC_NONE;
     return PN_OK;
 }
