@@ -54,7 +54,6 @@ static struct printer
     long long cash;                  /* cash in the drawer */
     int last_document;
     int session;                     /* number of the next daily report */
-    char cashier[64];
 
     /* the open document */
     int document;
@@ -129,6 +128,13 @@ static const char *param(struct request *request, const char *name)
         if (strcmp(request->in[i].name, name) == 0)
             return request->in[i].value;
     return NULL;
+}
+
+/* A flag parameter: set when it is "1". */
+static int flag(struct request *request, const char *name)
+{
+    const char *value = param(request, name);
+    return value != NULL && strcmp(value, "1") == 0;
 }
 
 static void answer(struct request *request, const char *name, const char *format, ...)
@@ -222,11 +228,6 @@ static void print_totals(struct device *device, const char *title)
     tape(device, "   cash in drawer %s", cash);
 }
 
-#define NEED(variable, name)                       \
-    const char *variable = param(request, name);   \
-    if (variable == NULL)                          \
-        return COMM_ERROR(2)
-
 #define NEED_MONEY(variable, name)                 \
     long long variable;                            \
     if (!parse_integer(param(request, name), &variable)) \
@@ -243,23 +244,6 @@ static uint32_t start_document(int kind)
     printer.document = kind;
     return PN_OK;
 }
-
-/* The open document must be one of the given kinds (DOC_NONE ends the list). */
-static uint32_t need_document(int first, int second, int third)
-{
-    if (printer.document == DOC_NONE)
-        return PRINTER_ERROR(2064);
-    if (printer.document != first && printer.document != second && printer.document != third)
-        return PRINTER_ERROR(2060);
-    return PN_OK;
-}
-
-#define NEED_DOCUMENT(first, second, third)                       \
-    do {                                                          \
-        uint32_t state = need_document(first, second, third);     \
-        if (state != PN_OK)                                       \
-            return state;                                         \
-    } while (0)
 
 /* A value of price x quantity, as the printer checks it: "pr" x "il" must give "wa". */
 static uint32_t read_value(struct request *request, long long *value, uint32_t mismatch)
@@ -356,13 +340,6 @@ static uint32_t cmd_scnt(struct request *request)
     return PN_OK;
 }
 
-static uint32_t cmd_ftrcfg(struct request *request)
-{
-    NEED(cashier, "cc");
-    snprintf(printer.cashier, sizeof printer.cashier, "%s", cashier);
-    return PN_OK;
-}
-
 static uint32_t cmd_trinit(struct request *request)
 {
     return start_document(DOC_RECEIPT);
@@ -381,10 +358,10 @@ static uint32_t cmd_trpackinit(struct request *request)
 static uint32_t cmd_trline(struct request *request)
 {
     long long rate, value, adjustment;
-    NEED_DOCUMENT(DOC_RECEIPT, DOC_INVOICE, DOC_NONE);
-    NEED(name, "na");
-    NEED(rate_id, "vt");
-    if (*name == '\0')
+    const char *rate_id = param(request, "vt");
+    if (rate_id == NULL)
+        return COMM_ERROR(2);
+    if (*param(request, "na") == '\0')
         return PRINTER_ERROR(2104);
     if (!parse_integer(rate_id, &rate))
         return COMM_ERROR(3);
@@ -399,8 +376,7 @@ static uint32_t cmd_trline(struct request *request)
     {
         if (!parse_integer(param(request, "rw"), &adjustment))
             return COMM_ERROR(3);
-        const char *kind = param(request, "rd");
-        value += kind != NULL && strcmp(kind, "1") == 0 ? -adjustment : adjustment;
+        value += flag(request, "rd") ? -adjustment : adjustment;
         if (value <= 0)
             return PRINTER_ERROR(1985);
     }
@@ -411,12 +387,10 @@ static uint32_t cmd_trline(struct request *request)
 static uint32_t cmd_trpack(struct request *request)
 {
     long long value;
-    NEED_DOCUMENT(DOC_RECEIPT, DOC_INVOICE, DOC_PACK);
     uint32_t status = read_value(request, &value, 2803);
     if (status != PN_OK)
         return status;
-    const char *returned = param(request, "ne");
-    if (returned != NULL && strcmp(returned, "1") == 0)
+    if (flag(request, "ne"))
         printer.containers_returned += value;
     else
         printer.containers_sold += value;
@@ -429,12 +403,12 @@ static uint32_t cmd_trdiscntsubtot(struct request *request)
     long long thousandths;
     if (printer.document != DOC_RECEIPT && printer.document != DOC_INVOICE)
         return PRINTER_ERROR(1991);
-    NEED(amount, "rw");
-    NEED(kind, "rd");
-    if (!parse_thousandths(amount, &thousandths))
+    if (param(request, "rd") == NULL)
+        return COMM_ERROR(2);
+    if (!parse_thousandths(param(request, "rw"), &thousandths))
         return COMM_ERROR(3);
     long long adjustment = divide_rounded(thousandths, 10), total = sum_lines(), spread = 0;
-    int discount = strcmp(kind, "1") == 0, last = -1;
+    int discount = flag(request, "rd"), last = -1;
     if (adjustment <= 0 || total <= 0)
         return PRINTER_ERROR(1984);
     if (discount && adjustment >= total)
@@ -454,8 +428,7 @@ static uint32_t cmd_trdiscntsubtot(struct request *request)
 
 static uint32_t cmd_trnipset(struct request *request)
 {
-    NEED_DOCUMENT(DOC_RECEIPT, DOC_NONE, DOC_NONE);
-    NEED(nip, "ni");
+    const char *nip = param(request, "ni");
     if (*nip == '\0' || strlen(nip) > 20)
         return PRINTER_ERROR(2031);
     return PN_OK;
@@ -464,17 +437,14 @@ static uint32_t cmd_trnipset(struct request *request)
 static uint32_t cmd_trpayment(struct request *request)
 {
     long long type;
-    NEED_DOCUMENT(DOC_RECEIPT, DOC_NONE, DOC_NONE);
-    NEED(type_id, "ty");
     NEED_MONEY(value, "wa");
-    if (!parse_integer(type_id, &type))
+    if (!parse_integer(param(request, "ty"), &type))
         return COMM_ERROR(3);
     if (type < 0 || type == 1 || type > 8)
         return PRINTER_ERROR(2705);
     if (value <= 0)
         return PRINTER_ERROR(1962);
-    const char *change = param(request, "re");
-    int is_change = change != NULL && strcmp(change, "1") == 0;
+    int is_change = flag(request, "re");
     if (is_change)
         printer.change += value;
     else
@@ -490,38 +460,14 @@ static uint32_t cmd_trpayment(struct request *request)
     return PN_OK;
 }
 
-static uint32_t cmd_trfvbuyer(struct request *request)
-{
-    NEED_DOCUMENT(DOC_INVOICE, DOC_NONE, DOC_NONE);
-    NEED(nip, "ni");
-    return PN_OK;
-}
-
 static uint32_t cmd_trfvnumber(struct request *request)
 {
-    NEED_DOCUMENT(DOC_INVOICE, DOC_NONE, DOC_NONE);
-    NEED(number, "nb");
-    return *number == '\0' ? PRINTER_ERROR(2063) : PN_OK;
-}
-
-static uint32_t cmd_trfvfreedata(struct request *request)
-{
-    NEED_DOCUMENT(DOC_INVOICE, DOC_NONE, DOC_NONE);
-    NEED(text, "tx");
-    return PN_OK;
-}
-
-static uint32_t cmd_trfvcashmet(struct request *request)
-{
-    NEED_DOCUMENT(DOC_INVOICE, DOC_NONE, DOC_NONE);
-    NEED(mode, "cm");
-    return PN_OK;
+    return *param(request, "nb") == '\0' ? PRINTER_ERROR(2063) : PN_OK;
 }
 
 /* Closes the document: its total must match its lines and the payments, if any, must cover it. */
 static uint32_t cmd_trend(struct request *request)
 {
-    NEED_DOCUMENT(DOC_RECEIPT, DOC_INVOICE, DOC_PACK);
     long long lines = sum_lines();
     if (printer.document != DOC_PACK)
     {
@@ -545,17 +491,6 @@ static uint32_t cmd_trend(struct request *request)
     return PN_OK;
 }
 
-static uint32_t cmd_trftrln(struct request *request)
-{
-    NEED(text, "na");
-    return PN_OK;
-}
-
-static uint32_t cmd_trftrend(struct request *request)
-{
-    return PN_OK;
-}
-
 static uint32_t cmd_trcancel(struct request *request)
 {
     if (transaction_open())
@@ -568,25 +503,14 @@ static uint32_t cmd_formstart(struct request *request)
     return start_document(DOC_FORM);
 }
 
-static uint32_t cmd_formformattedline(struct request *request)
-{
-    NEED_DOCUMENT(DOC_FORM, DOC_NONE, DOC_NONE);
-    NEED(text, "s1");
-    return PN_OK;
-}
-
 static uint32_t cmd_formbarcode(struct request *request)
 {
-    NEED_DOCUMENT(DOC_FORM, DOC_NONE, DOC_NONE);
-    NEED(code, "bc");
-    return *code == '\0' ? PRINTER_ERROR(2063) : PN_OK;
+    return *param(request, "bc") == '\0' ? PRINTER_ERROR(2063) : PN_OK;
 }
 
 static uint32_t cmd_formimage(struct request *request)
 {
-    NEED_DOCUMENT(DOC_FORM, DOC_NONE, DOC_NONE);
-    NEED(logo, "no");
-    return strcmp(logo, stored_logo) == 0 ? PN_OK : PRINTER_ERROR(3251);
+    return strcmp(param(request, "no"), stored_logo) == 0 ? PN_OK : PRINTER_ERROR(3251);
 }
 
 /* With nothing open there is nothing to end. */
@@ -603,10 +527,9 @@ static uint32_t cmd_cash(struct request *request)
     if (printer.document != DOC_NONE)
         return PRINTER_ERROR(2062);
     NEED_MONEY(sum, "kw");
-    NEED(direction, "wp");
     if (sum <= 0)
         return PRINTER_ERROR(400);
-    if (strcmp(direction, "1") == 0)
+    if (flag(request, "wp"))
         printer.cash += sum;
     else if (sum > printer.cash)
         return PRINTER_ERROR(503);
@@ -629,8 +552,7 @@ static uint32_t cmd_dailyrep(struct request *request)
     char rest;
     if (printer.document != DOC_NONE)
         return PRINTER_ERROR(2062);
-    NEED(date, "da");
-    if (sscanf(date, "%4d-%2d-%2d%c", &year, &month, &day, &rest) != 3 || month < 1 || month > 12 || day < 1 || day > 31)
+    if (sscanf(param(request, "da"), "%4d-%2d-%2d%c", &year, &month, &day, &rest) != 3 || month < 1 || month > 12 || day < 1 || day > 31)
         return PRINTER_ERROR(2024);
     print_totals(request->device, "Z report");
     memset(printer.receipt_totals, 0, sizeof printer.receipt_totals);
@@ -639,36 +561,75 @@ static uint32_t cmd_dailyrep(struct request *request)
     return PN_OK;
 }
 
-static uint32_t cmd_dsptxtline(struct request *request)
-{
-    NEED(row, "no");
-    NEED(text, "ln");
-    return PN_OK;
-}
+#define ANY_STATE 0
+#define OPEN(kind) (1 << (kind))
 
-static uint32_t cmd_opendrwr(struct request *request)
-{
-    return PN_OK;
-}
-
+/*
+ * Each command with the documents one of which it needs open (ANY_STATE: it runs in any state)
+ * and a parameter it cannot do without, both checked before it runs; a command with no function
+ * only prints what it is given.
+ */
 static const struct command
 {
     const char *name;
+    int documents;
+    const char *needs;
     uint32_t (*run)(struct request *);
 } commands[] = {
-    { "sid", cmd_sid }, { "rtcget", cmd_rtcget }, { "vatget", cmd_vatget }, { "currget", cmd_currget },
-    { "strns", cmd_strns }, { "scashstate", cmd_scashstate }, { "stot", cmd_stot }, { "scnt", cmd_scnt },
-    { "ftrcfg", cmd_ftrcfg }, { "trinit", cmd_trinit }, { "trfvinit", cmd_trfvinit },
-    { "trpackinit", cmd_trpackinit }, { "trline", cmd_trline }, { "trpack", cmd_trpack },
-    { "trdiscntsubtot", cmd_trdiscntsubtot }, { "trnipset", cmd_trnipset }, { "trpayment", cmd_trpayment },
-    { "trfvbuyer", cmd_trfvbuyer }, { "trfvnumber", cmd_trfvnumber }, { "trfvfreedata", cmd_trfvfreedata },
-    { "trfvcashmet", cmd_trfvcashmet }, { "trend", cmd_trend }, { "trftrln", cmd_trftrln },
-    { "trftrend", cmd_trftrend }, { "trcancel", cmd_trcancel }, { "formstart", cmd_formstart },
-    { "formformattedline", cmd_formformattedline }, { "formbarcode", cmd_formbarcode },
-    { "formimage", cmd_formimage }, { "formend", cmd_formend }, { "cash", cmd_cash },
-    { "shiftrep", cmd_shiftrep }, { "dailyrep", cmd_dailyrep }, { "dsptxtline", cmd_dsptxtline },
-    { "opendrwr", cmd_opendrwr },
+    { "sid", ANY_STATE, NULL, cmd_sid },
+    { "rtcget", ANY_STATE, NULL, cmd_rtcget },
+    { "vatget", ANY_STATE, NULL, cmd_vatget },
+    { "currget", ANY_STATE, NULL, cmd_currget },
+    { "strns", ANY_STATE, NULL, cmd_strns },
+    { "scashstate", ANY_STATE, NULL, cmd_scashstate },
+    { "stot", ANY_STATE, NULL, cmd_stot },
+    { "scnt", ANY_STATE, NULL, cmd_scnt },
+    { "ftrcfg", ANY_STATE, "cc", NULL },
+    { "trinit", ANY_STATE, NULL, cmd_trinit },
+    { "trfvinit", ANY_STATE, NULL, cmd_trfvinit },
+    { "trpackinit", ANY_STATE, NULL, cmd_trpackinit },
+    { "trline", OPEN(DOC_RECEIPT) | OPEN(DOC_INVOICE), "na", cmd_trline },
+    { "trpack", OPEN(DOC_RECEIPT) | OPEN(DOC_INVOICE) | OPEN(DOC_PACK), NULL, cmd_trpack },
+    { "trdiscntsubtot", ANY_STATE, "rw", cmd_trdiscntsubtot },
+    { "trnipset", OPEN(DOC_RECEIPT), "ni", cmd_trnipset },
+    { "trpayment", OPEN(DOC_RECEIPT), "ty", cmd_trpayment },
+    { "trfvbuyer", OPEN(DOC_INVOICE), "ni", NULL },
+    { "trfvnumber", OPEN(DOC_INVOICE), "nb", cmd_trfvnumber },
+    { "trfvfreedata", OPEN(DOC_INVOICE), "tx", NULL },
+    { "trfvcashmet", OPEN(DOC_INVOICE), "cm", NULL },
+    { "trend", OPEN(DOC_RECEIPT) | OPEN(DOC_INVOICE) | OPEN(DOC_PACK), NULL, cmd_trend },
+    { "trftrln", ANY_STATE, "na", NULL },
+    { "trftrend", ANY_STATE, NULL, NULL },
+    { "trcancel", ANY_STATE, NULL, cmd_trcancel },
+    { "formstart", ANY_STATE, NULL, cmd_formstart },
+    { "formformattedline", OPEN(DOC_FORM), "s1", NULL },
+    { "formbarcode", OPEN(DOC_FORM), "bc", cmd_formbarcode },
+    { "formimage", OPEN(DOC_FORM), "no", cmd_formimage },
+    { "formend", ANY_STATE, NULL, cmd_formend },
+    { "cash", ANY_STATE, "wp", cmd_cash },
+    { "shiftrep", ANY_STATE, NULL, cmd_shiftrep },
+    { "dailyrep", ANY_STATE, "da", cmd_dailyrep },
+    { "dsptxtline", ANY_STATE, "ln", NULL },
+    { "opendrwr", ANY_STATE, NULL, NULL },
 };
+
+static uint32_t run(struct request *request)
+{
+    for (size_t i = 0; i < sizeof commands / sizeof *commands; i++)
+    {
+        const struct command *command = &commands[i];
+        if (strcmp(command->name, request->command) != 0)
+            continue;
+        if (command->needs != NULL && param(request, command->needs) == NULL)
+            return COMM_ERROR(2);
+        if (command->documents != ANY_STATE && printer.document == DOC_NONE)
+            return PRINTER_ERROR(2064);
+        if (command->documents != ANY_STATE && !(command->documents & OPEN(printer.document)))
+            return PRINTER_ERROR(2060);
+        return command->run != NULL ? command->run(request) : PN_OK;
+    }
+    return COMM_ERROR(1);
+}
 
 static void log_pairs(struct device *device, const char *prefix, const char *command, struct pair *pairs, int count)
 {
@@ -839,10 +800,7 @@ EXPORT uint32_t POS_PostRequest(void *handle, uint8_t mode)
     if (request == NULL)
         return PNS_INVALID_HANDLE;
     log_pairs(request->device, ">>", request->command, request->in, request->in_count);
-    request->status = COMM_ERROR(1);
-    for (size_t i = 0; i < sizeof commands / sizeof *commands; i++)
-        if (strcmp(commands[i].name, request->command) == 0)
-            request->status = commands[i].run(request);
+    request->status = run(request);
     if (request->status == PN_OK)
         log_pairs(request->device, "<< OK", request->command, request->out, request->out_count);
     else
