@@ -31,6 +31,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
             Directory.CreateDirectory(Folder);
             // The driver opens its debug file in the working folder.
             Environment.CurrentDirectory = Folder;
+            // Numbers reach the printer as the culture writes them; the tests expect the invariant one.
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             Host = new Host(output, Folder);
             Host.LoadPlugin(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Brarovo.Front.Api.PosnetFiscalRegister.dll"));
         }
