@@ -235,8 +235,6 @@ static void print_totals(struct device *device, const char *title)
 
 static uint32_t start_document(int kind)
 {
-    if (printer.document != DOC_NONE)
-        return PRINTER_ERROR(2062);
     memset(printer.lines, 0, sizeof printer.lines);
     printer.containers_sold = printer.containers_returned = 0;
     printer.paid = printer.change = printer.cash_in = printer.cash_out = 0;
@@ -524,8 +522,6 @@ static uint32_t cmd_formend(struct request *request)
 
 static uint32_t cmd_cash(struct request *request)
 {
-    if (printer.document != DOC_NONE)
-        return PRINTER_ERROR(2062);
     NEED_MONEY(sum, "kw");
     if (sum <= 0)
         return PRINTER_ERROR(400);
@@ -540,8 +536,6 @@ static uint32_t cmd_cash(struct request *request)
 
 static uint32_t cmd_shiftrep(struct request *request)
 {
-    if (printer.document != DOC_NONE)
-        return PRINTER_ERROR(2062);
     print_totals(request->device, "X report");
     return PN_OK;
 }
@@ -550,8 +544,6 @@ static uint32_t cmd_dailyrep(struct request *request)
 {
     int year, month, day;
     char rest;
-    if (printer.document != DOC_NONE)
-        return PRINTER_ERROR(2062);
     if (sscanf(param(request, "da"), "%4d-%2d-%2d%c", &year, &month, &day, &rest) != 3 || month < 1 || month > 12 || day < 1 || day > 31)
         return PRINTER_ERROR(2024);
     print_totals(request->device, "Z report");
@@ -565,9 +557,9 @@ static uint32_t cmd_dailyrep(struct request *request)
 #define OPEN(kind) (1 << (kind))
 
 /*
- * Each command with the documents one of which it needs open (ANY_STATE: it runs in any state)
- * and a parameter it cannot do without, both checked before it runs; a command with no function
- * only prints what it is given.
+ * Each command with the documents one of which it needs open (ANY_STATE: it runs in any state;
+ * OPEN(DOC_NONE): it starts a printout, so nothing may be open) and a parameter it cannot do
+ * without, both checked before it runs; a command with no function only prints what it is given.
  */
 static const struct command
 {
@@ -585,9 +577,9 @@ static const struct command
     { "stot", ANY_STATE, NULL, cmd_stot },
     { "scnt", ANY_STATE, NULL, cmd_scnt },
     { "ftrcfg", ANY_STATE, "cc", NULL },
-    { "trinit", ANY_STATE, NULL, cmd_trinit },
-    { "trfvinit", ANY_STATE, NULL, cmd_trfvinit },
-    { "trpackinit", ANY_STATE, NULL, cmd_trpackinit },
+    { "trinit", OPEN(DOC_NONE), NULL, cmd_trinit },
+    { "trfvinit", OPEN(DOC_NONE), NULL, cmd_trfvinit },
+    { "trpackinit", OPEN(DOC_NONE), NULL, cmd_trpackinit },
     { "trline", OPEN(DOC_RECEIPT) | OPEN(DOC_INVOICE), "na", cmd_trline },
     { "trpack", OPEN(DOC_RECEIPT) | OPEN(DOC_INVOICE) | OPEN(DOC_PACK), NULL, cmd_trpack },
     { "trdiscntsubtot", ANY_STATE, "rw", cmd_trdiscntsubtot },
@@ -601,14 +593,14 @@ static const struct command
     { "trftrln", ANY_STATE, "na", NULL },
     { "trftrend", ANY_STATE, NULL, NULL },
     { "trcancel", ANY_STATE, NULL, cmd_trcancel },
-    { "formstart", ANY_STATE, NULL, cmd_formstart },
+    { "formstart", OPEN(DOC_NONE), NULL, cmd_formstart },
     { "formformattedline", OPEN(DOC_FORM), "s1", NULL },
     { "formbarcode", OPEN(DOC_FORM), "bc", cmd_formbarcode },
     { "formimage", OPEN(DOC_FORM), "no", cmd_formimage },
     { "formend", ANY_STATE, NULL, cmd_formend },
-    { "cash", ANY_STATE, "wp", cmd_cash },
-    { "shiftrep", ANY_STATE, NULL, cmd_shiftrep },
-    { "dailyrep", ANY_STATE, "da", cmd_dailyrep },
+    { "cash", OPEN(DOC_NONE), "wp", cmd_cash },
+    { "shiftrep", OPEN(DOC_NONE), NULL, cmd_shiftrep },
+    { "dailyrep", OPEN(DOC_NONE), "da", cmd_dailyrep },
     { "dsptxtline", ANY_STATE, "ln", NULL },
     { "opendrwr", ANY_STATE, NULL, NULL },
 };
@@ -622,10 +614,10 @@ static uint32_t run(struct request *request)
             continue;
         if (command->needs != NULL && param(request, command->needs) == NULL)
             return COMM_ERROR(2);
-        if (command->documents != ANY_STATE && printer.document == DOC_NONE)
-            return PRINTER_ERROR(2064);
+        if (command->documents == OPEN(DOC_NONE) && printer.document != DOC_NONE)
+            return PRINTER_ERROR(2062);
         if (command->documents != ANY_STATE && !(command->documents & OPEN(printer.document)))
-            return PRINTER_ERROR(2060);
+            return PRINTER_ERROR(printer.document == DOC_NONE ? 2064 : 2060);
         return command->run != NULL ? command->run(request) : PN_OK;
     }
     return COMM_ERROR(1);
