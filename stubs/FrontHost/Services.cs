@@ -78,16 +78,6 @@ namespace FrontHost
             UICulture = CultureInfo.CurrentUICulture
         };
 
-        /// <summary>
-        /// What each order was given by plug-ins, by order id and key.
-        /// </summary>
-        public Dictionary<Guid, Dictionary<string, ExternalDataItem>> ExternalData { get; } = new Dictionary<Guid, Dictionary<string, ExternalDataItem>>();
-
-        /// <summary>
-        /// Each payment-screen button and whether it is checked.
-        /// </summary>
-        public Dictionary<Guid, bool> ButtonStates { get; } = new Dictionary<Guid, bool>();
-
         public IDisposable RegisterCashRegisterFactory(ICashRegisterFactory cashRegisterFactory)
         {
             CashRegisterFactory = cashRegisterFactory;
@@ -123,36 +113,26 @@ namespace FrontHost
         public ICashRegisterInfo TryGetCashRegisterInfoById(Guid cashRegisterId) =>
             CashRegisters.TryGetValue(cashRegisterId, out var info) ? info : null;
 
-        public void AddOrderExternalData(string key, ExternalDataItem value, IOrder order, ICredentials credentials)
-        {
-            if (!ExternalData.TryGetValue(order.Id, out var items))
-            {
-                ExternalData[order.Id] = items = new Dictionary<string, ExternalDataItem>();
-            }
-            items[key] = value;
+        public void AddOrderExternalData(string key, ExternalDataItem value, IOrder order, ICredentials credentials) =>
             output.WriteLine($"order {order.Number} external data {key} = {value.Value}");
-        }
 
         public (Guid buttonId, IDisposable button) AddButtonToPaymentScreen(string caption, bool isChecked, bool isEnabled,
             Action<(IOrder order, IOperationService os, IViewManager vm)> callback, string iconGeometry)
         {
             var id = Guid.NewGuid();
             buttons[id] = callback;
-            ButtonStates[id] = isChecked;
             output.WriteLine($"payment screen button added: {caption}");
             return (id, Disposable.Create(() =>
             {
                 buttons.Remove(id);
-                ButtonStates.Remove(id);
                 output.WriteLine($"payment screen button removed: {caption}");
             }));
         }
 
         public void UpdatePaymentScreenButtonState(Guid buttonId, bool isChecked)
         {
-            if (ButtonStates.ContainsKey(buttonId))
+            if (buttons.ContainsKey(buttonId))
             {
-                ButtonStates[buttonId] = isChecked;
                 output.WriteLine($"payment screen button {(isChecked ? "checked" : "unchecked")}");
             }
         }
