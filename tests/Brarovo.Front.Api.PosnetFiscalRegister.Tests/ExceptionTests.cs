@@ -53,5 +53,18 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
             Assert.Equal("declined", payment.Message);
             Assert.Null(payment.Reason);
         }
+
+        [Fact]
+        public void EntityExceptionsKeepAPlainMessageWithBracesAsItIs()
+        {
+            var entityId = Guid.NewGuid();
+            var modified = RoundTrip(new EntityModifiedException(entityId, "Order {12} was changed"));
+            Assert.Equal("Order {12} was changed", modified.Message);
+            Assert.Equal(entityId, modified.EntityId);
+
+            Assert.Equal("{", new DuplicatedIdException(entityId, "{").Message);
+            Assert.Equal("{", new CannotUseInactiveEntityException(entityId, "{").Message);
+            Assert.Equal("{", new CannotCancelNotNewDeliveryException(entityId, "{").Message);
+        }
     }
 }

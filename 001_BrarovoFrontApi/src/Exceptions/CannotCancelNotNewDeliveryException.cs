@@ -24,7 +24,7 @@ namespace Brarovo.Front.Api.Exceptions
         /// <param name="deliveryId">Id объекта доставки, доуступ к которой произведен неверно</param>
         /// <param name="message">Описание ошибки.</param> 
         [PublicAPI]
-        public CannotCancelNotNewDeliveryException(Guid deliveryId, string message) : base(deliveryId, message)
+        public CannotCancelNotNewDeliveryException(Guid deliveryId, string message) : base(deliveryId, message, innerException: null)
         {
         }
 

@@ -11,7 +11,7 @@ namespace Brarovo.Front.Api.Exceptions
         /// <summary>
         /// Инициализирует новый экземпляр класса <see cref="CannotUseInactiveEntityException"/>.
         /// </summary>
-        public CannotUseInactiveEntityException(Guid entityId, string message) : base(entityId, message)
+        public CannotUseInactiveEntityException(Guid entityId, string message) : base(entityId, message, innerException: null)
         {
         }
 

@@ -26,7 +26,7 @@ namespace Brarovo.Front.Api.Exceptions
         /// <param name="message">A message about the exception.</param>
         [PublicAPI]
         public DuplicatedIdException(Guid entityId, string message)
-            : base(entityId, message)
+            : base(entityId, message, innerException: null)
         {
         }
 

@@ -40,7 +40,7 @@ namespace Brarovo.Front.Api.Exceptions
         /// <param name="entityId">Id of the entity whose usage is attempted.</param>
         /// <param name="message">A message about the exception.</param>
         public EntityModifiedException(Guid entityId, String message) 
-            : base(entityId, message)
+            : base(entityId, message, innerException: null)
         {
         }
 
