@@ -395,17 +395,17 @@ static uint32_t cmd_trpack(struct request *request)
     return PN_OK;
 }
 
-/* The amount comes in units with three decimals ("5.000") and is spread over the VAT rates. */
+/* The amount comes in hundredths ("500") and is spread over the VAT rates. */
 static uint32_t cmd_trdiscntsubtot(struct request *request)
 {
-    long long thousandths;
+    long long adjustment;
     if (printer.document != DOC_RECEIPT && printer.document != DOC_INVOICE)
         return PRINTER_ERROR(1991);
     if (param(request, "rd") == NULL)
         return COMM_ERROR(2);
-    if (!parse_thousandths(param(request, "rw"), &thousandths))
+    if (!parse_integer(param(request, "rw"), &adjustment))
         return COMM_ERROR(3);
-    long long adjustment = divide_rounded(thousandths, 10), total = sum_lines(), spread = 0;
+    long long total = sum_lines(), spread = 0;
     int discount = flag(request, "rd"), last = -1;
     if (adjustment <= 0 || total <= 0)
         return PRINTER_ERROR(1984);
@@ -463,7 +463,17 @@ static uint32_t cmd_trfvnumber(struct request *request)
     return *param(request, "nb") == '\0' ? PRINTER_ERROR(2063) : PN_OK;
 }
 
-/* Closes the document: its total must match its lines and the payments, if any, must cover it. */
+/* A container total given on closing must match the container lines. */
+static int containers_match(struct request *request, const char *name, long long containers)
+{
+    long long declared;
+    return param(request, name) == NULL || (parse_integer(param(request, name), &declared) && declared == containers);
+}
+
+/*
+ * Closes the document: its total and container totals must match its lines and the payments, if
+ * any, must cover it.
+ */
 static uint32_t cmd_trend(struct request *request)
 {
     long long lines = sum_lines();
@@ -473,6 +483,8 @@ static uint32_t cmd_trend(struct request *request)
         if (total != lines)
             return PRINTER_ERROR(2008);
     }
+    if (!containers_match(request, "op", printer.containers_sold) || !containers_match(request, "om", printer.containers_returned))
+        return PRINTER_ERROR(2008);
     if (printer.payments > 0
         && printer.paid - printer.change < lines + printer.containers_sold - printer.containers_returned)
         return PRINTER_ERROR(2054);

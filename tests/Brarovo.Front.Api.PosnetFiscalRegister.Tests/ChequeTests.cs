@@ -30,7 +30,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 Assert.Contains(">> trinit bm=\"0\"", tape);
                 Assert.Contains(">> trline na=\"Cola\" vt=\"0\" pr=\"500\" wa=\"1000\" il=\"2.000\" jm=\"szt\"", tape);
                 Assert.Contains(">> trline na=\"Pizza\" vt=\"1\" pr=\"3000\" wa=\"3000\" il=\"1.000\" jm=\"szt\" rw=\"300\" rd=\"1\"", tape);
-                Assert.Contains(">> trdiscntsubtot rw=\"2.000\" rd=\"1\"", tape);
+                Assert.Contains(">> trdiscntsubtot rw=\"200\" rd=\"1\"", tape);
                 Assert.Contains(">> trpayment ty=\"2\" wa=\"2000\" na=\"Visa\"", tape);
                 Assert.Contains(">> trpayment ty=\"0\" wa=\"2000\" re=\"0\"", tape);
                 Assert.Contains(">> trpayment ty=\"0\" wa=\"500\" re=\"1\"", tape);
@@ -221,6 +221,12 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 Assert.Contains(">> trend fe=\"1\" om=\"100\"", tape);
                 Assert.Contains(">> cash kw=\"100\" wp=\"0\"", tape);
                 Assert.Equal(-1m, session.Figures().cash - before.cash);
+
+                // Every line of a return is printed as a returned container, so om is their whole sum.
+                session.Run("set ShowContainerMessage false", "order 35", "line Bottle -0.50 4 0 container", "line Crate 1.00 1 0 container", "cheque");
+                tape = session.Tape();
+                Assert.Contains(">> trend fe=\"1\" om=\"300\"", tape);
+                Assert.Contains("<< OK trend", tape);
             }
         }
 

@@ -246,7 +246,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
         }
 
         /// <summary>
-        /// Example: increase 0 and discount 5 give -5, which is sent as rw "5.000" with rd "1".
+        /// Example: increase 0 and discount 5 give -5, which is sent as rw "500" with rd "1".
         /// </summary>
         private void ProcessDiscounts(ChequeTask chequeTask)
         {
@@ -255,7 +255,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
             {
                 var paramsDiscount = new List<PosnetCommandParam>()
                 {
-                    new PosnetCommandParam("rw", Math.Abs(discountSum).ToString("f3")),
+                    new PosnetCommandParam("rw", MoneyToString(Math.Abs(discountSum))),
                     new PosnetCommandParam("rd", discountSum < 0 ? "1" : "0")
                 };
                 ExecCommand(cmd: "trdiscntsubtot", timeout: PrintTimeout, inputParams: paramsDiscount, resetOnError: true);

@@ -70,10 +70,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
         private void ProcessClosingContainer(ChequeTask chequeTask, bool isReturn)
         {
-            // A return closes with the absolute sum of all lines as om. A deposit closes with the
-            // absolute sum of the container lines only, as op.
+            // A return closes with the sum of the absolute line sums as om, as every line is
+            // printed as a returned container. A deposit closes with the absolute sum of the
+            // container lines only, as op.
             var sum = isReturn
-                ? ConvertToPositiveValue(chequeTask.Sales.Sum(x => x.Sum.GetValueOrDefault()))
+                ? chequeTask.Sales.Sum(x => ConvertToPositiveValue(x.Sum))
                 : ConvertToPositiveValue(chequeTask.Sales.Where(x => IsContainerSale(x.ProductId)).Sum(x => x.Sum.GetValueOrDefault()));
 
             var paramsClose = new List<PosnetCommandParam>(2)
