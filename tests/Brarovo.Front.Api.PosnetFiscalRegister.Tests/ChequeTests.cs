@@ -57,6 +57,13 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 Assert.Contains(">> trpayment ty=\"0\" wa=\"800\" re=\"1\"", tape);
                 Assert.Contains(">> trend to=\"5000\" op=\"200\" om=\"0\" fp=\"6000\" re=\"800\"", tape);
                 Assert.Contains("<< OK trend", tape);
+
+                // A container brought back with the purchase is a returned one, taken off what is paid.
+                session.Run("order 36", "line Pizza 50.00 1 8", "line Bottle -2.00 1 0 container", "pay cash 48", "cheque");
+                tape = session.Tape();
+                Assert.Contains(">> trpack na=\"1\" ne=\"1\" st=\"0\" pr=\"200\"", tape);
+                Assert.Contains(">> trend to=\"5000\" op=\"0\" om=\"200\" fp=\"4800\"", tape);
+                Assert.Contains("<< OK trend", tape);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
             // Example: SaleSum 52 with deposit 2 gives to "5000".
             paramsClose.Add(new PosnetCommandParam("to", MoneyToString(chequeProcessing.SaleSum - chequeProcessing.ContainersSaleSum - chequeProcessing.ContainersReturnSum)));
             paramsClose.Add(new PosnetCommandParam("op", MoneyToString(chequeProcessing.ContainersSaleSum)));
-            paramsClose.Add(new PosnetCommandParam("om", MoneyToString(chequeProcessing.ContainersReturnSum)));
+            paramsClose.Add(new PosnetCommandParam("om", MoneyToString(Math.Abs(chequeProcessing.ContainersReturnSum))));
             paramsClose.Add(new PosnetCommandParam("fp", MoneyToString(chequeProcessing.TotalPayments)));
 
             if(chequeProcessing.ChangeSum > 0)

@@ -263,8 +263,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
         }
 
         /// <summary>
-        /// Container lines go through trpack instead of trline, and lines with a zero price are
-        /// skipped. Names are cut to 80 characters and units to 4, with "pcs" as the default.
+        /// Container lines go through trpack instead of trline, a negative one as a returned
+        /// container, and lines with a zero price are skipped. Names are cut to 80 characters and units to 4, with "pcs" as the default.
         /// </summary>
         private void ProcessSales(IEnumerable<ChequeSale> sales)
         {
@@ -276,7 +276,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
             {
                 if(IsContainerSale(sale.ProductId))
                 {
-                    ProcessContainerSale(sale, isReturn: false);
+                    ProcessContainerSale(sale, isReturn: sale.Sum.GetValueOrDefault() < 0);
                     continue;
                 }
                 var price = sale.Price.GetValueOrDefault();
