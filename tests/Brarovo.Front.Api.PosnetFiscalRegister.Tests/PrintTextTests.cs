@@ -30,6 +30,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 var cut = tape.IndexOf(">> formend");
                 Assert.True(cut > 0 && tape.IndexOf(">> formstart", cut) > cut && tape.IndexOf("s1=\"Next\"", cut) > cut, tape);
                 Assert.Equal(2, tape.Split(new[] { "<< OK formend" }, System.StringSplitOptions.None).Length - 1);
+
+                // A logo as the first element opens the form too.
+                Assert.DoesNotContain("error", session.Run("text <logo>1</logo><f0>Logo</f0>"));
+                tape = session.Tape();
+                Assert.True(tape.IndexOf(">> formstart") >= 0 && tape.IndexOf(">> formstart") < tape.IndexOf(">> formimage"), tape);
             }
         }
 
@@ -50,6 +55,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 tape = session.Tape();
                 Assert.Contains("<< OK formend", tape);
                 Assert.DoesNotContain("s1=\"B\"", tape);
+
+                // The form opened by the failing line itself is ended as well, so the next text prints.
+                Assert.Contains("error: DeviceException: Parameter error", session.Run("text <barcode></barcode><f0>B</f0>"));
+                Assert.Contains("<< OK formend", session.Tape());
+                Assert.DoesNotContain("error", session.Run("text <f0>C</f0>"));
             }
         }
     }

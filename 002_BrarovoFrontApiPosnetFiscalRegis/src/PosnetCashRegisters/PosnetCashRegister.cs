@@ -63,6 +63,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		private IntPtr localDevice = IntPtr.Zero;
 		private IntPtr device = IntPtr.Zero;
 		private System.Timers.Timer timer = new System.Timers.Timer();
+		/// <summary>
+		/// Whether a non-fiscal form is open on the printer, so an error on the line that opened
+		/// it still ends it.
+		/// </summary>
+		private bool nonFiscalFormOpened;
 		private const int ZReportTimeout = 60000;
 
         private int font0Width = MaxLineWidth;
@@ -770,6 +775,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			cmdParams.Add(new PosnetCommandParam("fh", "0"));
 
 			ExecCommandWithRetry(cmd: "formstart", timeout: PrintTimeout, inputParams: cmdParams, resetOnError: true);
+			nonFiscalFormOpened = true;
 		}
 
 		/// <summary>
@@ -781,6 +787,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			cmdParams.Add(new PosnetCommandParam("fn", "200"));
 
 			ExecCommand(cmd: "formend", timeout: PrintTimeout, inputParams: cmdParams, resetOnError: true);
+			nonFiscalFormOpened = false;
 		}
 
 		/// <summary>
@@ -1094,7 +1101,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			catch(DeviceException ex)
 			{
 				LogError("PrintNonFiscalDocument Error", ex);
-				if(documentOpened)
+				if(nonFiscalFormOpened)
 				{
 					EndNonFiscal();
 				}
@@ -1118,7 +1125,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 				|| line.Tag == "f1"
 				|| line.Tag == "f2"
 				|| line.Tag == BarCodeTag
-				|| line.Tag == "qrcode")
+				|| line.Tag == "qrcode"
+				|| line.Tag == LogoTag)
 			{
 				if(!documentOpened)
 				{
@@ -1183,28 +1191,28 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			if(line.Tag == "f0")
 			{
 				// Width limits apply to the text only; the font prefix is added after trimming.
-				// Example: a 45-character f0 line is cut to 40.
-				if(lineText.Length > MaxLineWidth)
+				// Example: a 45-character f0 line is cut to 40 when Font0Width is 40.
+				if(lineText.Length > font0Width)
 				{
-					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {MaxLineWidth}");
-					lineText = lineText.Substring(0, MaxLineWidth);
+					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {font0Width}");
+					lineText = lineText.Substring(0, font0Width);
 				}
 			}
 			if(line.Tag == "f1")
 			{
-				if(lineText.Length > MaxWideFontLineWidth)
+				if(lineText.Length > font1Width)
 				{
-					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {MaxWideFontLineWidth}");
-					lineText = lineText.Substring(0, MaxWideFontLineWidth);
+					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {font1Width}");
+					lineText = lineText.Substring(0, font1Width);
 				}
 				lineText = "&b" + lineText; // stands for FontWidth = 2
 			}
 			if(line.Tag == "f2")
 			{
-				if(lineText.Length > MaxWideFontLineWidth)
+				if(lineText.Length > font2Width)
 				{
-					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {MaxWideFontLineWidth}");
-					lineText = lineText.Substring(0, MaxWideFontLineWidth);
+					LogWarn($"Line \"{lineText}\" lenght={lineText.Length}, trimming to {font2Width}");
+					lineText = lineText.Substring(0, font2Width);
 				}
 				lineText = "&b&h" + lineText; // stands for FontWidth = 2, FontHeight = 2
 			}
