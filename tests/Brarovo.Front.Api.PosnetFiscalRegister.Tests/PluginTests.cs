@@ -22,11 +22,14 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
             Assert.Contains("[notification] Brarovo.Front.Api.PosnetFiscalRegister: Started the plug-in", session.Output);
 
             session.Run("device com 3 9600", "set SendNIPDocumentToKSeF true");
-            session.Dispose();
+            session.Host.Dispose();
 
             Assert.Contains("cash register factory unregistered: Posnet Plugin", session.Output);
             Assert.Contains("payment screen button removed: NIP", session.Output);
             Assert.EndsWith("plug-in disposed\n", session.Output.Replace("\r", ""));
+            // The stopped plug-in no longer follows the settings: the button does not come back.
+            Assert.DoesNotContain("button added", session.Run("set SendNIPDocumentToKSeF false", "set SendNIPDocumentToKSeF true"));
+            session.Dispose();
         }
 
         [Fact]
@@ -59,9 +62,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 Assert.Contains("payment screen button unchecked", session.Run("screen"));
                 Assert.Contains("payment screen button checked", session.Run("nip", "1234567890"));
                 Assert.Contains("payment screen button checked", session.Run("screen"));
-                // A second tap clears the NIP, so the next screen shows the button unchecked.
-                session.Run("nip");
+                // A second tap clears the NIP and unchecks the button; the next tap asks for a NIP again.
+                Assert.Contains("payment screen button unchecked", session.Run("nip"));
                 Assert.Contains("payment screen button unchecked", session.Run("screen"));
+                Assert.Contains("payment screen button checked", session.Run("nip", "9876543210"));
 
                 Assert.Contains("payment screen button removed: NIP", session.Run("set SendNIPDocumentToKSeF false"));
             }

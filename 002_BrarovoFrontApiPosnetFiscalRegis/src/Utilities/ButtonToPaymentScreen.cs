@@ -95,8 +95,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
         }
 
         /// <summary>
-        /// A tap while checked only clears the stored NIP. The button is not unchecked here, so the
-        /// host or caller is expected to reset it through SetDisabled.
+        /// A tap while checked clears the stored NIP and unchecks the button, so the next tap asks
+        /// for a NIP again.
         /// </summary>
         private void ProcessNipButtonCallback(IOrder order, IOperationService os, IViewManager vm)
         {
@@ -105,6 +105,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
             if (_isPressed)
             {
                 _nIPManager.CleanNip(order.Id);
+                SetDisabled(os);
                 _log.FinishMethod();
                 return;
             }

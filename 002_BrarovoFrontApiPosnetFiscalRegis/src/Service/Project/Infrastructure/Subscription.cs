@@ -107,8 +107,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.Project.Infrastructure
 
         private void Unsubscribe()
         {
-            // Disposes the factory registration, the culture subscription and the NIP button with
-            // its screen subscription. After this the container cannot take new items.
+            // Detaches the settings handler, then disposes the factory registration, the culture
+            // subscription and the NIP button with its screen subscription. After this the
+            // container cannot take new items.
+            this._pluginCashRegisterSettings.SendNipDocumentToKsefChanged -= SubscribeToButton;
             this._subscriptions.Dispose();
             DisposeButton();
         }
