@@ -64,6 +64,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		private IntPtr device = IntPtr.Zero;
 		private System.Timers.Timer timer = new System.Timers.Timer();
 		/// <summary>
+		/// Guards the device handle and the idle timer, which the timer's pool thread also uses.
+		/// </summary>
+		private readonly object deviceLock = new object();
+		/// <summary>
 		/// Whether a non-fiscal form is open on the printer, so an error on the line that opened
 		/// it still ends it.
 		/// </summary>
@@ -506,72 +510,76 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			LogInfo("PosnetCashRegister ExecCommand() - " + cmdInfo);
 
 			var outputParams = new List<PosnetCommandParam>();
-			var request = PosnetDriver.CreateRequest(localDevice, cmd);
-			if(request == IntPtr.Zero)
+			// The idle timer sends its text from a pool thread; one request at a time uses the handle.
+			lock(deviceLock)
 			{
-				LogInfo("PosnetCashRegister ExecCommand() - PosnetDriver.CreateRequest() failed");
-				CheckLastError(resetOnError);
-			}
-
-			try
-			{
-				foreach(var param in inputParams)
+				var request = PosnetDriver.CreateRequest(localDevice, cmd);
+				if(request == IntPtr.Zero)
 				{
-					PosnetDriver.PushRequestParam(request, param.Name, param.Value);
+					LogInfo("PosnetCashRegister ExecCommand() - PosnetDriver.CreateRequest() failed");
+					CheckLastError(resetOnError);
 				}
 
-                uint status = PosnetDriver.PostRequest(request, 0);
-                if (status != 0)
-                {
-                    LogInfo($"PosnetCashRegister ExecCommand() - PosnetDriver.PostRequest() Failed with status: {status}");
-                    CheckLastError(resetOnError, status);
-                }
-
-                status = PosnetDriver.WaitForRequestCompleted(request, timeout);
-                if (status != 0)
-                {
-                    LogInfo($"PosnetCashRegister ExecCommand() - PosnetDriver.WaitForRequestCompleted() Failed with status: {status}");
-                    CheckLastError(resetOnError, status);
-                }
-
-                status = PosnetDriver.GetRequestStatus(request);
-                if (status != 0)
-                {
-                    LogInfo($"PosnetCashRegister ExecCommand() - POS_GetRequestStatus() Failed with status: {status}");
-                    CheckLastError(resetOnError, status);
-                }
-
-                // Both buffers are reused for every value in the loop below.
-                byte[] bufferName = new byte[255];
-				byte[] bufferValue = new byte[255];
-				var valuesCount = PosnetDriver.GetResponseValueCount(request);
-				for(var i = 0; i < valuesCount; i++)
+				try
 				{
-					// Stops at the first value that cannot be popped and returns what was read so
-					// far.
-					var result = PosnetDriver.PopResponseValue(request, bufferName, bufferValue, (uint)bufferName.Length);
-					if(result != 0)
+					foreach(var param in inputParams)
 					{
-						break;
+						PosnetDriver.PushRequestParam(request, param.Name, param.Value);
 					}
 
-					var name = encoding.GetString(bufferName).Replace("\0", "");
-					// The value is cut at the first NUL, so leftover bytes from a longer earlier
-					// value in the reused buffer are not read back.
-					var value = encoding.GetString(bufferValue).Split('\0').Take(1).FirstOrDefault();
+                    uint status = PosnetDriver.PostRequest(request, 0);
+                    if (status != 0)
+                    {
+                        LogInfo($"PosnetCashRegister ExecCommand() - PosnetDriver.PostRequest() Failed with status: {status}");
+                        CheckLastError(resetOnError, status);
+                    }
 
-					outputParams.Add(new PosnetCommandParam(name, value));
+                    status = PosnetDriver.WaitForRequestCompleted(request, timeout);
+                    if (status != 0)
+                    {
+                        LogInfo($"PosnetCashRegister ExecCommand() - PosnetDriver.WaitForRequestCompleted() Failed with status: {status}");
+                        CheckLastError(resetOnError, status);
+                    }
+
+                    status = PosnetDriver.GetRequestStatus(request);
+                    if (status != 0)
+                    {
+                        LogInfo($"PosnetCashRegister ExecCommand() - POS_GetRequestStatus() Failed with status: {status}");
+                        CheckLastError(resetOnError, status);
+                    }
+
+                    // Both buffers are reused for every value in the loop below.
+                    byte[] bufferName = new byte[255];
+					byte[] bufferValue = new byte[255];
+					var valuesCount = PosnetDriver.GetResponseValueCount(request);
+					for(var i = 0; i < valuesCount; i++)
+					{
+						// Stops at the first value that cannot be popped and returns what was read so
+						// far.
+						var result = PosnetDriver.PopResponseValue(request, bufferName, bufferValue, (uint)bufferName.Length);
+						if(result != 0)
+						{
+							break;
+						}
+
+						var name = encoding.GetString(bufferName).Replace("\0", "");
+						// The value is cut at the first NUL, so leftover bytes from a longer earlier
+						// value in the reused buffer are not read back.
+						var value = encoding.GetString(bufferValue).Split('\0').Take(1).FirstOrDefault();
+
+						outputParams.Add(new PosnetCommandParam(name, value));
+					}
 				}
-			}
-			catch(DeviceException ex)
-			{
-				LogError("PosnetCashRegister ExecCommand()", ex);
-				// The request is destroyed before rethrowing; on success it is destroyed below.
-				PosnetDriver.DestroyRequest(request);
-				throw;
-			}
+				catch(DeviceException ex)
+				{
+					LogError("PosnetCashRegister ExecCommand()", ex);
+					// The request is destroyed before rethrowing; on success it is destroyed below.
+					PosnetDriver.DestroyRequest(request);
+					throw;
+				}
 
-			PosnetDriver.DestroyRequest(request);
+				PosnetDriver.DestroyRequest(request);
+			}
 
 			var outputInfo = $"output params: {outputParams.Count};";
 			if(outputParams.Any())
@@ -845,25 +853,39 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		private void StartTimer(int timeInMillisec)
 		{
 			LogInfo("StartTimer");
-			StopTimer();
-			timer = new System.Timers.Timer(timeInMillisec);
-			timer.Elapsed += Timer_Elapsed;
-			timer.Start();
+			lock(deviceLock)
+			{
+				StopTimer();
+				timer = new System.Timers.Timer(timeInMillisec);
+				timer.Elapsed += Timer_Elapsed;
+				timer.Start();
+			}
 		}
 
 		/// <summary>
-		/// System.Timers.Timer raises Elapsed on a thread-pool thread.
+		/// System.Timers.Timer raises Elapsed on a thread-pool thread. A timer that was stopped or
+		/// replaced meanwhile shows nothing.
 		/// </summary>
 		private void Timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			OnTimer();
+			lock(deviceLock)
+			{
+				if(sender == timer)
+				{
+					OnTimer();
+				}
+			}
 		}
 
 		private void StopTimer()
 		{
-			timer?.Stop();
-			timer?.Close();
-			timer?.Dispose();
+			lock(deviceLock)
+			{
+				timer?.Stop();
+				timer?.Close();
+				timer?.Dispose();
+				timer = null;
+			}
 		}
 
 		private void OnTimer()
