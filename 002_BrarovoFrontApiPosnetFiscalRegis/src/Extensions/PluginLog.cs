@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace Brarovo.Front.Api.PosnetFiscalRegister.Extensions
@@ -74,6 +75,15 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Extensions
             if (data is null)
                 return string.Empty;
             
+            // With ignorePassword, every property named like a password is left out, at any depth.
+            if (ignorePassword && Newtonsoft.Json.Linq.JToken.FromObject(data, Newtonsoft.Json.JsonSerializer.Create(ForSending)) is Newtonsoft.Json.Linq.JContainer container)
+            {
+                container.Descendants().OfType<Newtonsoft.Json.Linq.JProperty>()
+                    .Where(property => property.Name.IndexOf("password", StringComparison.OrdinalIgnoreCase) >= 0)
+                    .ToList().ForEach(property => property.Remove());
+                return "\n" + container.ToString(Newtonsoft.Json.Formatting.None);
+            }
+
             // The leading newline puts the JSON on its own line under the header.
             return "\n" + Newtonsoft.Json.JsonConvert.SerializeObject(data, ForSending);
         }
