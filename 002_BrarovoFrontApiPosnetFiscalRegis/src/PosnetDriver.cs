@@ -87,8 +87,9 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister
         /// <summary>
         /// Retrieves a text of the error by its code in specified language.
         /// </summary>
+        /// <returns>A pointer to the driver's null-terminated text.</returns>
         [DllImport(DllName, EntryPoint = "POS_GetErrorString", CallingConvention = CallingConvention.StdCall)]
-        public static extern byte[] GetErrorString(uint code, byte[] lang);
+        public static extern IntPtr GetErrorString(uint code, byte[] lang);
 
         /// <summary>
         /// Sets debugging level into a file driver writes messages on what it is doing.
