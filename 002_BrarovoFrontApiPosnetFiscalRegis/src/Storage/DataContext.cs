@@ -12,9 +12,24 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Storage
     /// </summary>
     internal sealed class DataContext : System.Data.Linq.DataContext
     {
+        /// <summary>
+        /// LINQ to SQL leaves a connection it was handed open, so the context disposes it itself.
+        /// </summary>
+        private readonly SqlCeConnection connection;
+
         public DataContext(SqlCeConnection fileOrServerOrConnection)
             : base(fileOrServerOrConnection)
         {
+            connection = fileOrServerOrConnection;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (disposing)
+            {
+                connection.Dispose();
+            }
         }
 
         private static void ExecuteDatabaseOperation(Action action)
