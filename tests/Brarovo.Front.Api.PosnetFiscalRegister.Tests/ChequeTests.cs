@@ -124,7 +124,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
 
                 var tape = session.Tape();
                 Assert.Contains(">> trfvinit bm=\"0\" cc=\"0\"", tape);
-                Assert.Contains(">> trfvbuyer na=\"Firma ABC\" ni=\"5260250995\" sc=\"2\" ad=\", Warszawa\"", tape);
+                Assert.Contains(">> trfvbuyer na=\"Firma ABC\" ni=\"5260250995\" sc=\"2\" ad=\"Warszawa\"", tape);
                 Assert.Contains(">> trfvnumber nb=\"77\" sc=\"0\"", tape);
                 Assert.Contains(">> trline na=\"Soup\" vt=\"1\" pr=\"1200\" wa=\"2400\"", tape);
                 Assert.Contains("tx=\"Forma płatności: \" sc=\"2\"", tape);

@@ -964,7 +964,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		{
 			return string.Concat(string.Empty, string.IsNullOrEmpty(customerDetails.FullAddressIndex) ? "" : customerDetails.FullAddressIndex, string.IsNullOrEmpty(customerDetails.FullAddressCountry) ? "" : ", " + customerDetails.FullAddressCountry,
 					string.IsNullOrEmpty(customerDetails.FullAddressCity) ? "" : ", " + customerDetails.FullAddressCity, string.IsNullOrEmpty(customerDetails.FullAddressStreet) ? "" : ", " + customerDetails.FullAddressStreet,
-						string.IsNullOrEmpty(customerDetails.FullAddressHouse) ? "" : ", " + customerDetails.FullAddressHouse);
+						string.IsNullOrEmpty(customerDetails.FullAddressHouse) ? "" : ", " + customerDetails.FullAddressHouse).TrimStart(',', ' ');
 		}
 
 		/// <summary>
