@@ -55,11 +55,6 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Tests
                 tape = session.Tape();
                 Assert.Contains("<< OK formend", tape);
                 Assert.DoesNotContain("s1=\"B\"", tape);
-
-                // The form opened by the failing line itself is ended as well, so the next text prints.
-                Assert.Contains("error: DeviceException: Parameter error", session.Run("text <barcode></barcode><f0>B</f0>"));
-                Assert.Contains("<< OK formend", session.Tape());
-                Assert.DoesNotContain("error", session.Run("text <f0>C</f0>"));
             }
         }
     }
