@@ -264,7 +264,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
         /// <summary>
         /// Container lines go through trpack instead of trline, a negative one as a returned
-        /// container, and lines with a zero price are skipped. Names are cut to 80 characters and units to 4, with "pcs" as the default.
+        /// container, and lines with a zero price are skipped. Names are cut to 80 characters and
+        /// units to 4, with "pcs" as the default.
         /// </summary>
         private void ProcessSales(IEnumerable<ChequeSale> sales)
         {
