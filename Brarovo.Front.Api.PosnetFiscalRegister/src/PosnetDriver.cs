@@ -127,7 +127,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister
         /// Posts a request. Function to handle request in asynchron mode.
         /// </summary>
         [DllImport(DllName, EntryPoint = "POS_PostRequest", CallingConvention = CallingConvention.StdCall)]
-        public static extern uint PostRequest(IntPtr hRequest, byte mode);
+        public static extern uint PostRequest(IntPtr hRequest, PosReqmode mode);
 
         /// <summary>
         /// Cancels a async request.

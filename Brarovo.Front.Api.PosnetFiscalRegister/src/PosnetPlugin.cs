@@ -30,7 +30,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister
             PluginLog.StartMethod(PluginContext.Log);
             try
             {
-				Template.Service.Project.Infrastructure.DIContainer di = new DIContainer();
+				var di = new DIContainer();
 				// The container is registered before the success message, so it is disposed with
 				// the plug-in even though no field keeps it.
 				_subscriptions.Add(di);

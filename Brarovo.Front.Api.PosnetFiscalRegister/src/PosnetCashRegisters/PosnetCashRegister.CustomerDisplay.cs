@@ -59,9 +59,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
             {
                 DisplayTextAt(1, topLine);
                 DisplayTextAt(2, bottomLine);
-                
-                const int spaceSymbolCode = 32;
-                var blankText = new string((char)spaceSymbolCode, (int)_pluginCashRegister.CustomerDisplayChars.Value);
+
+                var blankText = new string(' ', (int)_pluginCashRegister.CustomerDisplayChars.Value);
                 for (int i = 3; i <= _pluginCashRegister.CustomerDisplayRows.Value; i++)
                 {
                     DisplayTextAt(i, blankText);

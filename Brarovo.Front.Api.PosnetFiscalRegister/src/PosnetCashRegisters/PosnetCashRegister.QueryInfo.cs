@@ -95,10 +95,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			PluginLog.StartMethod(_log);
 
 			PaymentTypesInfo.Clear();
-			foreach(var id in _pluginCashRegister.GetDefaultDeviceSettings().FiscalRegisterPaymentTypes)
+			foreach(var paymentType in _pluginCashRegister.GetDefaultDeviceSettings().FiscalRegisterPaymentTypes)
 			{
-				PluginLog.DebugInfo(_log, "PosnetCashRegister ReadPaymentTypesTable() - id=" + id.Id + ", name=" + id.Name);
-				PaymentTypesInfo.Add(id);
+				PluginLog.DebugInfo(_log, "PosnetCashRegister ReadPaymentTypesTable() - id=" + paymentType.Id + ", name=" + paymentType.Name);
+				PaymentTypesInfo.Add(paymentType);
 			}
 
 			PluginLog.FinishMethod(_log, "Ok");

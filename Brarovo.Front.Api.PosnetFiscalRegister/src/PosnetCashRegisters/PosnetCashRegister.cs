@@ -83,7 +83,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			new SupportedCommand("EndNonFiscal", PosnetResources.PosnetCashRegisterEndNonFiscal)
 		};
 		private string cashRegisterCurrencyCode = string.Empty;
-		private const string DEFAULT_CURRENT_CODE = "PLN";
+		private const string DefaultCurrencyCode = "PLN";
 		private const string DefaultNonCashPaymentNumber = "2";
 
 		private readonly Dictionary<string, string> qrSize = new Dictionary<string, string> { { "tiny", "4" }, { "small", "5" }, { "normal", "6" }, { "large", "7" }, { "extralarge", "8" } };
@@ -121,8 +121,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
 			// Widths never drop below 40 columns for f0 and 20 for f1/f2. Example: Font0Width 48
 			// gives 48 and 24, Font0Width 30 gives 40 and 20, and no setting gives 40 and 20.
-			font0Width = Math.Max((int)(_pluginCashRegister.GetDefaultDeviceSettings()?.Font0Width?.Value ?? 40), MaxLineWidth);
-			font1Width = Math.Max((int)(_pluginCashRegister.GetDefaultDeviceSettings()?.Font0Width?.Value / width ?? 20), MaxWideFontLineWidth);
+			font0Width = Math.Max((int)(_pluginCashRegister.GetDefaultDeviceSettings()?.Font0Width?.Value ?? MaxLineWidth), MaxLineWidth);
+			font1Width = Math.Max((int)(_pluginCashRegister.GetDefaultDeviceSettings()?.Font0Width?.Value / width ?? MaxWideFontLineWidth), MaxWideFontLineWidth);
 			// f2 is printed double-width like f1, so it gets the same column count.
 			font2Width = font1Width;
 			LogInfo($"PosnetCashRegister configurated, font0Width={font0Width}, font1Width={font1Width}, font2Width={font2Width}");
@@ -150,14 +150,13 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
 		public void Start()
 		{
-            const int secondRatio = MillisecondsPerSecond;
 			LogInfo("PosnetCashRegister Start()");
 			SetState(State.InTransition);
 
 			// The setting is in seconds and driver waits are in milliseconds: 15 becomes 15000;
 			// with no setting, 8000 is used.
 			PrintTimeout = _pluginCashRegister.PrintTimeoutSeconds.Value != null
-				? Convert.ToUInt32(_pluginCashRegister.PrintTimeoutSeconds.Value * secondRatio)
+				? Convert.ToUInt32(_pluginCashRegister.PrintTimeoutSeconds.Value * MillisecondsPerSecond)
 				: PrintTimeoutDefault;
 
             // The encoding must exist before any command is sent, because ExecCommand decodes
@@ -165,11 +164,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
             // thrown.
             try
 			{
-				encoding = System.Text.Encoding.GetEncoding("windows-1250");
+				encoding = System.Text.Encoding.GetEncoding(PosnetDriver.DefaultEncodingName);
 			}
 			catch (ArgumentException e)
 			{
-				PluginContext.Log.Error("Failed to set encoding: \"windows-1250\" with error: \"" + e.Message + "\"");
+				PluginContext.Log.Error("Failed to set encoding: \"" + PosnetDriver.DefaultEncodingName + "\" with error: \"" + e.Message + "\"");
 				SetState(State.Stopped);
 				throw new DeviceException(e.Message, e);
 			}
@@ -190,10 +189,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			// First() throws InvalidOperationException when no interface is marked default. Any
 			// name other than COM creates an Ethernet handle.
 			string conn = _pluginCashRegister.ConnectionInterface.Values.First(value => value.IsDefault).Name.ToUpperInvariant();
-			var posnetInterface = (uint)(conn == "COM" ? PosnetInterface.PiRs232 : PosnetInterface.PiEthernet);
+			var posnetInterface = conn == "COM" ? PosnetInterface.PiRs232 : PosnetInterface.PiEthernet;
 			try
 			{
-				device = PosnetDriver.CreateDeviceHandle((PosnetInterface)posnetInterface);
+				device = PosnetDriver.CreateDeviceHandle(posnetInterface);
 				if(device == IntPtr.Zero)
 				{
 					CheckLastError();
@@ -527,7 +526,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 						PosnetDriver.PushRequestParam(request, param.Name, param.Value);
 					}
 
-                    uint status = PosnetDriver.PostRequest(request, 0);
+                    uint status = PosnetDriver.PostRequest(request, PosReqmode.RmSpool);
                     if (status != 0)
                     {
                         LogInfo($"PosnetCashRegister ExecCommand() - PosnetDriver.PostRequest() Failed with status: {status}");
@@ -654,7 +653,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
 		private void InitCurrentCurrencyCode()
 		{
-			cashRegisterCurrencyCode = TryReadCurrentCurrency(out var currencyName) ? currencyName : DEFAULT_CURRENT_CODE;
+			cashRegisterCurrencyCode = TryReadCurrentCurrency(out var currencyName) ? currencyName : DefaultCurrencyCode;
 		}
 
 		private void TryClearDisplay()
@@ -1014,8 +1013,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 		private string GetCashierInfo(string cashierName, string cashierCode)
 		{
 			_log.StartMethod();
-			string cashierInfo;
-			cashierInfo = _pluginCashRegister?.PrintCashierName?.Value ?? false ? cashierName : cashierCode;
+			var cashierInfo = _pluginCashRegister?.PrintCashierName?.Value ?? false ? cashierName : cashierCode;
 			_log.FinishMethod(cashierInfo);
 			return cashierInfo;
 		}

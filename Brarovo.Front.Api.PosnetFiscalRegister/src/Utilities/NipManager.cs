@@ -28,7 +28,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
         /// <summary>
         /// Минимальная длина NIP кода.
         /// </summary>
-        private readonly int _maxLengthNip;
+        private readonly int _minLengthNip;
 
         #endregion Поля
 
@@ -41,9 +41,9 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
         {
             this._memoryCache = memoryCache;
             this._log = PluginContext.Log;
-            // Despite the name, this is the minimum length. IsNipValid rejects anything shorter
-            // than 10 characters, and longer strings pass the length check.
-            _maxLengthNip = 10;
+            // IsNipValid rejects anything shorter than 10 characters, and longer strings pass the
+            // length check.
+            _minLengthNip = 10;
         }
 
         #endregion Конструкторы
@@ -61,10 +61,10 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Utilities
             this._log.StartMethod("nip is" + nip);
             error = string.Empty;
             // nip must not be null, because nip.Length is read before any other check.
-            if (nip.Length < _maxLengthNip)
+            if (nip.Length < _minLengthNip)
             {
-                error = string.Format(PosnetResources.InvalidNIPLength, _maxLengthNip);
-                this._log.FinishMethod($"false: The length should be at least {_maxLengthNip} characters");
+                error = string.Format(PosnetResources.InvalidNIPLength, _minLengthNip);
+                this._log.FinishMethod($"false: The length should be at least {_minLengthNip} characters");
                 return false;
             }
 

@@ -253,7 +253,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.CashRegisterFactories {
         /// <summary>
         /// Таймаут печати документа, в секундах. - по умолчанию
         /// </summary>
-        private readonly static Data.Device.Settings.DeviceNumberSetting DefaultPrintTimeoutMillis = 
+        private readonly static Data.Device.Settings.DeviceNumberSetting DefaultPrintTimeoutSeconds = 
 			new Data.Device.Settings.DeviceNumberSetting() {
 				Name = nameof(PrintTimeoutSeconds),
 				Value = 8,
@@ -369,10 +369,9 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.CashRegisterFactories {
 					.Select(info => (Data.Device.Settings.DeviceSetting)info.GetValue(null)).ToList()
 			};
 
-			// Font0Width is a local, not a static field, so the reflection above does not pick it
-			// up. It is set through its own property instead. The default is 40, within a range of
-			// 10 to 100.
-			var Font0Width = new Data.Device.Settings.DeviceNumberSetting() {
+			// Font0Width is not a static field, so the reflection above does not pick it up. It is
+			// set through its own property instead. The default is 40, within a range of 10 to 100.
+			cashRegisterSettingsDefault.Font0Width = new Data.Device.Settings.DeviceNumberSetting() {
 				Name = "Font0Width",
 				Value = 40,
 				Label = PosnetResources.Font0Width,
@@ -380,7 +379,6 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.CashRegisterFactories {
 				MinValue = 10,
 				SettingKind = DeviceNumberSettingKind.Spinner
 			};
-			cashRegisterSettingsDefault.Font0Width = Font0Width;
 
 			// The payment-type and tax tables are rebuilt on every call, so each
 			// CashRegisterSettings instance gets its own lists.
@@ -402,13 +400,11 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.CashRegisterFactories {
 			// A null payment type is kept as an entry with a null Name and Label rather than
 			// skipped.
 			foreach (var paymentType in paymentTypes) {
-				var item_list = new Data.Device.Settings.DeviceCustomEnumSettingValue() {
+				itemsDeviceCustomEnumSettingValue.Add(new Data.Device.Settings.DeviceCustomEnumSettingValue() {
 					Name = paymentType?.Name,
 					IsDefault = false,
 					Label = paymentType?.Name
-				};
-
-				itemsDeviceCustomEnumSettingValue.Add(item_list);
+				});
 			}
 
 			return itemsDeviceCustomEnumSettingValue;
