@@ -21,9 +21,8 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
 			decimal cashSum = GetCashSum();
 			string documentNumber = string.Empty;
-			List<PosnetCommandParam> resultParams;
 
-			resultParams = ExecCommand(cmd: "scnt", timeout: NonPrintTimeout, resetOnError: false);
+			var resultParams = ExecCommand(cmd: "scnt", timeout: NonPrintTimeout, resetOnError: false);
 			Helpers.TryGetStringValue(resultParams, key: "nu", value: out string serialNumber);
             if (Helpers.TryGetStringValue(resultParams, key: "hn", value: out string documentNumberValue))
             {
@@ -111,11 +110,9 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 
 				if(!string.IsNullOrEmpty(result.DocumentNumber))
 				{
-					int documentNumber;
 					// A document number that is not numeric, such as an invoice number, is stored
 					// as 0.
-					documentNumber = int.TryParse(result.DocumentNumber, out documentNumber) ? documentNumber : 0;
-					storedOrderData.DocumentNumber = documentNumber;
+					storedOrderData.DocumentNumber = int.TryParse(result.DocumentNumber, out var documentNumber) ? documentNumber : 0;
 					needsUpdate = true;
 				}
 

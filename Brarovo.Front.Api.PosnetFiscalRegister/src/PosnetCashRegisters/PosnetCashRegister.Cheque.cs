@@ -269,8 +269,6 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
         /// </summary>
         private void ProcessSales(IEnumerable<ChequeSale> sales)
         {
-            var maxUnitProductName = 80;
-            var maxUnitMeasureName = 4;
             var unitMeasureDefaultName = "pcs";
 
             foreach(var sale in sales)
@@ -305,12 +303,12 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
                 // 2 give pr "1250", wa "2500" and il "2.000".
                 var cmdParams = new List<PosnetCommandParam>()
                 {
-                    new PosnetCommandParam("na", Utilities.PluginHelperString.SubStr(sale.Name, maxUnitProductName)),
+                    new PosnetCommandParam("na", Utilities.PluginHelperString.SubStr(sale.Name, MaxUnitProductName)),
                     new PosnetCommandParam("vt", sale.TaxId),
                     new PosnetCommandParam("pr", MoneyToString(price)),
                     new PosnetCommandParam("wa", MoneyToString(price * amount)),
                     new PosnetCommandParam("il", amount.ToString("f3")),
-                    new PosnetCommandParam("jm", Utilities.PluginHelperString.SubStr(unitMeasureName, maxUnitMeasureName) ?? "")
+                    new PosnetCommandParam("jm", Utilities.PluginHelperString.SubStr(unitMeasureName, MaxUnitMeasureName) ?? "")
                 };
 
                 if(saleDiscount != 0)
