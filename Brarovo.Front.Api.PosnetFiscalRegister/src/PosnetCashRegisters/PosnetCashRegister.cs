@@ -371,17 +371,17 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.PosnetCashRegisters
 			// Example: PnsCashRegLow + 5 looks up key 5.
 			if(errorCode >= PosnetStatus.PnsCashRegLow && errorCode <= PosnetStatus.PnsCashRegHigh)
 			{
-				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PnsCashRegLow;
-				errorDescription = (PosnetDefs.CashRegisterErrorDescriptions.ContainsKey(errorCodeNomalized)
-					? PosnetDefs.CashRegisterErrorDescriptions[errorCodeNomalized]
+				uint errorCodeNormalized = errorCode - PosnetStatus.PnsCashRegLow;
+				errorDescription = (PosnetDefs.CashRegisterErrorDescriptions.ContainsKey(errorCodeNormalized)
+					? PosnetDefs.CashRegisterErrorDescriptions[errorCodeNormalized]
 					: "Unknown error");
 				LogError($"PosnetDriver CheckLastError() - cash register error: {errorCode}");
 			}
 			else if(errorCode >= PosnetStatus.PnsCashRegCommLow && errorCode <= PosnetStatus.PnsCashRegCommHigh)
 			{
-				uint errorCodeNomalized = (uint)errorCode - (uint)PosnetStatus.PnsCashRegCommLow;
-				errorDescription = (PosnetDefs.CashRegisterCommErrorDescriptions.ContainsKey(errorCodeNomalized)
-					? PosnetDefs.CashRegisterCommErrorDescriptions[errorCodeNomalized]
+				uint errorCodeNormalized = errorCode - PosnetStatus.PnsCashRegCommLow;
+				errorDescription = (PosnetDefs.CashRegisterCommErrorDescriptions.ContainsKey(errorCodeNormalized)
+					? PosnetDefs.CashRegisterCommErrorDescriptions[errorCodeNormalized]
 					: "Unknown error");
 				LogError($"PosnetDriver CheckLastError() - cash register communication error: {errorCode}");
 			}
