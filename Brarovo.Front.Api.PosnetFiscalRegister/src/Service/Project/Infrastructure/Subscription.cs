@@ -67,7 +67,7 @@ namespace Brarovo.Front.Api.PosnetFiscalRegister.Service.Project.Infrastructure
             // Each event carries the culture and the UI culture as a pair, and InitLocalization
             // applies both.
             this._subscriptions.Add(this._pluginContext.Notification.CurrentCultureChanged
-                .Subscribe(xc => this.InitLocalization(xc.Item1, xc.Item2)));
+                .Subscribe(cultures => this.InitLocalization(cultures.Item1, cultures.Item2)));
         }
 
         private void SubscribeToButton(object sender, bool newValue)
