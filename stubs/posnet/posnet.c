@@ -398,13 +398,11 @@ static uint32_t cmd_trpack(struct request *request)
 /* The amount comes in hundredths ("500") and is spread over the VAT rates. */
 static uint32_t cmd_trdiscntsubtot(struct request *request)
 {
-    long long adjustment;
     if (printer.document != DOC_RECEIPT && printer.document != DOC_INVOICE)
         return PRINTER_ERROR(1991);
     if (param(request, "rd") == NULL)
         return COMM_ERROR(2);
-    if (!parse_integer(param(request, "rw"), &adjustment))
-        return COMM_ERROR(3);
+    NEED_MONEY(adjustment, "rw");
     long long total = sum_lines(), spread = 0;
     int discount = flag(request, "rd"), last = -1;
     if (adjustment <= 0 || total <= 0)
